@@ -41,8 +41,9 @@ foreach (string arg in args) {
             Console.WriteLine($"  {rule.ruleType} {Name(rule.followerPrefab)} on {rule.childName}: position {Vector(rule.localPos)}, angles {Vector(rule.localAngles)}, scale {Vector(rule.localScale)}");
         }
     } else if (parts.Length == 2 && (parts[0] == "player" || parts[0] == "monster") && int.TryParse(parts[1], out int count)) {
+        PostProcessVolume[] before = PostProcessVolume.activeVolumes.ToArray();
         (parts[0] == "player" ? player : monster).SetItemCount(item.ItemDef, count);
-        Console.WriteLine($"{arg}: {PostProcessVolume.activeVolumes.Count} active post-process volume(s)");
+        Console.WriteLine($"{arg}: {PostProcessVolume.activeVolumes.Count} active post-process volume(s), {PostProcessVolume.activeVolumes.Except(before).Count()} added by this count");
         foreach (PostProcessVolume volume in PostProcessVolume.activeVolumes) {
             ColorGrading grading = volume.sharedProfile.GetSetting<ColorGrading>();
             Console.WriteLine($"  {volume.gameObject.name}: {(volume.isGlobal ? "global" : "local")}, priority {volume.priority}, postExposure {grading.postExposure.value}, contrast {grading.contrast.value}");
