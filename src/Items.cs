@@ -39,7 +39,7 @@ namespace HexOfMelancholy {
         }
         
         private static void SetItemTierToHex(ItemDef itemDef) {
-            SetItemTierByPath(itemDef, "RoR2/DLC4/HexDef.asset");
+            SetItemTierByPath(itemDef, "RoR2/DLC4/HexTierDef.asset");
         }
 
         private static void SetItemTierToHallowed(ItemDef itemDef) {

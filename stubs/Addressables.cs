@@ -6,7 +6,7 @@ namespace UnityEngine.AddressableAssets {
     public static class Addressables {
         // The game's assets that this stand-in holds; any other address gives null.
         private static readonly Dictionary<string, Object> assets = new Dictionary<string, Object> {
-            ["RoR2/DLC4/HexDef.asset"] = new RoR2.ItemTierDef { name = "HexDef" },
+            ["RoR2/DLC4/HexTierDef.asset"] = new RoR2.ItemTierDef { name = "HexTierDef" },
         };
 
         public static AsyncOperationHandle<T> LoadAssetAsync<T>(string key) where T : Object {

@@ -48,7 +48,7 @@ public class PluginTests {
             new[] { def.name, def.nameToken, def.pickupToken, def.descriptionToken, def.loreToken });
         Assert.True(def.canRemove);
         Assert.False(def.hidden);
-        Assert.Equal("HexDef", def._itemTierDef.name);
+        Assert.Equal("HexTierDef", def._itemTierDef.name);
         Assert.Equal("texicon", def.pickupIconSprite.name);
         Assert.Equal("pickupmelancholy", def.pickupModelPrefab.name);
 
