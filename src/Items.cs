@@ -66,21 +66,20 @@ namespace HexOfMelancholy {
         /// rules.Add lines, to copy positions for new characters.
         /// </summary>
         private static void LogPlacementRules() {
-            ItemDef log = Addressables.LoadAssetAsync<ItemDef>("RoR2/DLC4/HexCurse/HexCurse.asset").WaitForCompletion();
+            ItemDef hexCurse = Addressables.LoadAssetAsync<ItemDef>("RoR2/DLC4/HexCurse/HexCurse.asset").WaitForCompletion();
             foreach (GameObject gameObject in BodyCatalog.allBodyPrefabs) {
                 CharacterModel component = gameObject.GetComponentInChildren<CharacterModel>();
                 // Bodies without a model or a rule set are skipped.
                 if (!component || !component.itemDisplayRuleSet) continue;
                 // Needs the catalogs loaded, since itemIndex is only valid after the item catalog
                 // is built.
-                DisplayRuleGroup group = component.itemDisplayRuleSet.GetItemDisplayRuleGroup(log.itemIndex);
+                DisplayRuleGroup group = component.itemDisplayRuleSet.GetItemDisplayRuleGroup(hexCurse.itemIndex);
                 if (group.isEmpty) continue;
-                foreach (var i in group.rules) {
-                    var j = i;
-                    Log.Info($"rules.Add(\"{component.name}\", Rule(displayPrefab, \"{j.childName}\", " +
-                        $"new Vector3({j.localPos.x}f, {j.localPos.y}f, {j.localPos.z}f), " +
-                        $"new Vector3({j.localAngles.x}f, {j.localAngles.y}f, {j.localAngles.z}f), " +
-                        $"new Vector3({j.localScale.x}f, {j.localScale.y}f, {j.localScale.z}f)));");
+                foreach (var rule in group.rules) {
+                    Log.Info($"rules.Add(\"{component.name}\", Rule(displayPrefab, \"{rule.childName}\", " +
+                        $"new Vector3({rule.localPos.x}f, {rule.localPos.y}f, {rule.localPos.z}f), " +
+                        $"new Vector3({rule.localAngles.x}f, {rule.localAngles.y}f, {rule.localAngles.z}f), " +
+                        $"new Vector3({rule.localScale.x}f, {rule.localScale.y}f, {rule.localScale.z}f)));");
 
                 }
             }
@@ -123,8 +122,7 @@ namespace HexOfMelancholy {
 
         private static ItemDisplayRuleDict BuildPlaceholderDisplayRules() {
             // A null rule array gives an empty rule set, so the item shows on no body.
-            ItemDisplayRuleDict rules = new ItemDisplayRuleDict((ItemDisplayRule[])null);
-            return rules;
+            return new ItemDisplayRuleDict((ItemDisplayRule[])null);
         }
 
         private static ItemDisplayRuleDict BuildHexDisplayRules(GameObject displayPrefab) {
