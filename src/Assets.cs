@@ -16,7 +16,7 @@ namespace HexOfMelancholy {
             // missing resource gives a null stream and loading fails.
             using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Melancholy.assets")) {
                 bundle = AssetBundle.LoadFromStream(stream);
-                Log.Info($"Loaded AssetBundle Melancholy.assets:");
+                Log.Info("Loaded AssetBundle Melancholy.assets:");
                 // Lists every asset path in the bundle so the hard-coded paths below can be
                 // checked against it.
                 Log.Info(string.Join(", ", bundle.GetAllAssetNames()));
